@@ -163,7 +163,7 @@ public class GameEvents : MonoBehaviour {
 	void FreeRideEventsOnNewNode(SubwayNode node) {
 		if (!mission.freeride)
 			return;
-		if (node.type == TRAINING_ELEMENT_TYPE.stay_on_station)
+		if (node.type == NodeType.Station)
 			return;
 		if (time_to_next_semaphore <= 0 && !semaphore.Active && !MainController.Instance.isPassenger) {
 			// The signal goes on the last waypoint of the node in the current driving direction,
@@ -179,7 +179,7 @@ public class GameEvents : MonoBehaviour {
 				speed_limit.Hide();
 				time_to_next_speed_limit = Random.Range(180, 240); 
 			}
-			else if (node.type != TRAINING_ELEMENT_TYPE.stay_on_station && node.prev.type != TRAINING_ELEMENT_TYPE.stay_on_station && node.next.type != TRAINING_ELEMENT_TYPE.stay_on_station) {
+			else if (node.type != NodeType.Station && node.prev.type != NodeType.Station && node.next.type != NodeType.Station) {
 				speed_limit.Activate();
 			}
 		}

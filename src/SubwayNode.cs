@@ -24,11 +24,11 @@ public class SubwayNode : MonoBehaviour
     Station station;
 
     /// <summary>
-    /// The Station is looked up only for Stop nodes. GetStation returns null for every other type.
+    /// The Station is looked up only for Station nodes. GetStation returns null for every other type.
     /// </summary>
     private void Awake()
     {
-        if(type == NodeType.Stop)
+        if(type == NodeType.Station)
         {
             station = GetComponent<Station>();
         }
