@@ -779,10 +779,12 @@ public class MainController : MonoBehaviour
         events.achiev_screen.gameObject.SetActive(false);
         if (events.Mission.freeride)
         {
-            // In free ride a win only goes on to save and pause when on the last unlocked line
-            // below 8; otherwise it returns at once.
+            // In free ride a win on the last unlocked line below 8 unlocks the next line, shows the
+            // new-line screen, and goes on to save and pause; otherwise it returns at once.
             if (StaticData.CurrentLine == StaticData.LastLine && StaticData.LastLine < 8)
             {
+                StaticData.LastLine++;
+                new_line_screen.SetActive(true);
             }
             else
             {

@@ -51,6 +51,11 @@ public class MenuController : MonoBehaviour {
 
 		first_time_in_menu = false;
 
+		// Set by the Upgrades button of the game's win and lose screens.
+		if (load_upgrade) {
+			Start.SetActive (false);
+			Upgrades.SetActive (true);
+		}
 		load_upgrade = false;
 
 		Debug.Log( StaticData.LastLevel);

@@ -139,7 +139,7 @@ public class StaticData {
 				new Mission("Mundka","Rajdhani Park",160){can_ignore_stations=false},
 				new Mission("Rajdhani Park","Paschim Vihar West",170){time_limit_challenge=true, time_limit=600, can_ignore_stations=true},
 				new Mission("Mundka","Madipur",180){can_ignore_stations=false},
-				new Mission("Nangloi Railway station","Nangloi ",190){time_limit_challenge=true, time_limit=120, can_ignore_stations=false},
+				new Mission("Nangloi Railway station","Nangloi",190){time_limit_challenge=true, time_limit=120, can_ignore_stations=false},
 				new Mission("Udyog Nagar","Peera Garhi",200){can_ignore_stations=false}};
 			break;
 		case 2:

@@ -314,7 +314,8 @@ public class Tutorial : MonoBehaviour
         gameObject.SetActive(true);
         // The level is copied into lvl so Click can move on to lvl 1 without changing
         // StaticData.CurrentLevel.
-        lvl = StaticData.CurrentLevel;
+        first_time = StaticData.first_time;
+        lvl = first_time ? 0 : StaticData.CurrentLevel;
         part = 0;
         _showText();
 
