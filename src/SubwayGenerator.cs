@@ -3,9 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// Builds a line's track under MainController.subway, straight along +z: a Finish node at each end,
-/// a Station node for each station and three rail nodes between two stations. A node's direct
-/// track runs at x = +2 and its reverse track at x = -2, with a waypoint every 5 units, and its
-/// first waypoint is the previous node's last one.
+/// a run-up into the first station, a Station node for each station and three rail nodes between
+/// two stations. A node's direct track runs at x = +2 and its reverse track at x = -2, with a
+/// waypoint every 5 units, and its first waypoint is the previous node's last one.
 /// </summary>
 public class SubwayGenerator : MonoBehaviour
 {
@@ -13,6 +13,7 @@ public class SubwayGenerator : MonoBehaviour
 
     const float step = 5f;
     const float run_up = 100f;
+    const float turn_length = 70f;
     const float station_length = 150f;
     const float rail_length = 200f;
     // The direct stop sign stands this far along a station node; the reverse one as far from its
@@ -40,9 +41,12 @@ public class SubwayGenerator : MonoBehaviour
         passenger_animator = new RuntimeAnimatorController();
 
         List<SubwayNode> nodes = new List<SubwayNode>();
-        float z = 0;
-        // The near end runs straight up to the first station and turns a reversing train around.
-        nodes.Add(AddNode(subway, "Line start", NodeType.Finish, ref z, run_up, Straight(2, 0, run_up), Mirror(Loop(), run_up), ""));
+        // The near end's turn lies before z = 0. Leaving a Finish node turns the train around, so a
+        // free ride starts on the plain run-up after it.
+        float z = -turn_length;
+        Vector3[] turn = Mirror(Loop(), turn_length);
+        nodes.Add(AddNode(subway, "Line start turn", NodeType.Finish, ref z, turn_length, Reversed(turn), turn, ""));
+        nodes.Add(AddNode(subway, "Line start", NodeType.Rail, ref z, run_up, Straight(2, 0, run_up), Straight(-2, run_up, 0), ""));
         for (int i = 0; i < stations.Count; i++)
         {
             if (i > 0)
@@ -59,9 +63,7 @@ public class SubwayGenerator : MonoBehaviour
             nodes.Add(station);
         }
         // The far end turns the train around onto the reverse track.
-        Vector3[] back = Loop();
-        System.Array.Reverse(back);
-        nodes.Add(AddNode(subway, "Line end", NodeType.Finish, ref z, 0, Loop(), back, ""));
+        nodes.Add(AddNode(subway, "Line end", NodeType.Finish, ref z, 0, Loop(), Reversed(Loop()), ""));
 
         // An end node's missing neighbour is the node itself.
         for (int i = 0; i < nodes.Count; i++)
@@ -203,6 +205,13 @@ public class SubwayGenerator : MonoBehaviour
         }
         points.Add(path[path.Count - 1]);
         return points.ToArray();
+    }
+
+    static Vector3[] Reversed(Vector3[] points)
+    {
+        Vector3[] reversed = (Vector3[])points.Clone();
+        System.Array.Reverse(reversed);
+        return reversed;
     }
 
     /// <summary>
