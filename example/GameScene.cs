@@ -46,8 +46,9 @@ public static class GameScene
         mc.minmap = Add<Minimap>("Minimap", ui);
         mc.minmap.station = Rect("Minimap station", mc.minmap.transform);
         mc.minmap.label = Label("Next station", mc.minmap.transform);
-        mc.minmap.offset = 100;
-        mc.minmap.multipler = 1;
+        // A station's marker leaves the map 590 m after it is shown, before the next one is near.
+        mc.minmap.offset = -50;
+        mc.minmap.multipler = 10;
         mc.cabine = Img("Cabine", ui);
 
         mc.arcadeControls = Obj("Arcade controls", ui, false);
@@ -279,9 +280,10 @@ public static class GameScene
         At(name + " cab door", cab, new Vector3(1, 0, 0));
         Part(cab, new Vector3(0, 0, 1)).gameObject.AddComponent<BoxCollider>().size = new Vector3(0.5f, 2, 0.5f);
         Part(cab, new Vector3(0, 0, 1.5f)).gameObject.AddComponent<BoxCollider>().size = new Vector3(0.5f, 2, 0.5f);
-        car.enterCabinRight = Part(t, new Vector3(1.6f, 0, 7)).gameObject;
+        // The cab entries lie just inside the car's sides, so that a look at the car meets the car.
+        car.enterCabinRight = Part(t, new Vector3(1.2f, 0, 7)).gameObject;
         car.enterCabinRight.AddComponent<BoxCollider>().size = new Vector3(0.2f, 2, 1);
-        car.enterCabinLeft = Part(t, new Vector3(-1.6f, 0, 7)).gameObject;
+        car.enterCabinLeft = Part(t, new Vector3(-1.2f, 0, 7)).gameObject;
         car.enterCabinLeft.AddComponent<BoxCollider>().size = new Vector3(0.2f, 2, 1);
 
         if (first)

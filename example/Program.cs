@@ -44,7 +44,8 @@ public static class Program
             {
                 case "press":
                     if (!Host.Press(rest)) Console.WriteLine("No button \"" + rest + "\" to press.");
-                    Host.Frames(1);
+                    // A scene that a button loads is built at the end of a frame and starts in the next.
+                    Host.Frames(2);
                     break;
                 case "set":
                     if (!Host.SetSlider(name, value)) Console.WriteLine("No slider \"" + name + "\" to set.");
