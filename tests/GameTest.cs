@@ -18,12 +18,14 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
+        Host.Reset();
         NewProcess();
     }
 
     /// <summary>As a new start of the program: the engine empty and StaticData as at start-up.</summary>
     protected static void NewProcess()
     {
+        Assert.Empty(Host.Exceptions);
         Host.Reset();
         StaticData.Loaded = false;
         StaticData.LastLevel = StaticData.LastUsLevel = StaticData.LastUkLevel = StaticData.LastJapLevel = StaticData.LastFourLevel = 1;

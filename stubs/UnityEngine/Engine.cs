@@ -366,7 +366,6 @@ namespace UnityEngine
         /// </summary>
         internal static Object Instantiate(Object original)
         {
-            if (original is ScriptableObject so) return (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(so, null);
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject copy;
@@ -431,11 +430,11 @@ namespace UnityEngine
                 }
         }
 
+#pragma warning disable SYSLIB0050 // the serializer rules are the ones the engine keeps
         /// <summary>
         /// As the editor's serializer leaves them: null public or [SerializeField] fields of a
         /// string, array, List or [Serializable] class type get an empty instance.
         /// </summary>
-#pragma warning disable SYSLIB0050 // the serializer rules are the ones the engine keeps
         internal static void FillSerializedDefaults(object target)
         {
             for (Type type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
