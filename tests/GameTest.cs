@@ -113,11 +113,11 @@ public abstract class GameTest : IDisposable
         Assert.Fail("the train did not stop at " + station);
     }
 
-    /// <summary>Full throttle until the locomotive has passed the point z.</summary>
+    /// <summary>Full throttle until the locomotive has passed the point z, or a win or a loss.</summary>
     protected static void DriveTo(float z)
     {
         Set("Brake", 0);
         Set("Throttle", 1);
-        for (int i = 0; i < 30000 && Loco.position.z < z; i++) Host.Frames(1);
+        for (int i = 0; i < 30000 && Loco.position.z < z && Time.timeScale > 0; i++) Host.Frames(1);
     }
 }

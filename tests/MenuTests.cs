@@ -219,10 +219,12 @@ public class MenuTests : GameTest
             Host.Frames(1);
             SkipTutorial();
             DriveTo(4000);
+            Press("Pause", "Rate us");
         }
         finally { Console.SetOut(console); }
         string[] lines = output.ToString().Split('\n');
         Assert.Contains("Opening URL: https://example.com/more-games", output.ToString());
+        Assert.Contains("Opening URL: https://example.com/rate", output.ToString());
         Assert.Contains("Rate us:", output.ToString());
         // At the start, at the win, again at the restart's start, and at the lose.
         Assert.Equal(4, Array.FindAll(lines, l => l.StartsWith("Ad: an interstitial")).Length);
