@@ -22,16 +22,13 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object { }
 
-    /// <summary>Keeps its parameters and the triggers set on it; it plays nothing.</summary>
+    /// <summary>Plays nothing; triggers and parameters set on it have no effect.</summary>
     public sealed class Animator : Behaviour
     {
         public float speed = 1;
         public RuntimeAnimatorController runtimeAnimatorController;
-        public readonly List<string> triggers = new List<string>();
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        public void SetTrigger(string name) => triggers.Add(name);
-        public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0;
+        public void SetTrigger(string name) { }
+        public void SetFloat(string name, float value) { }
     }
 
     /// <summary>Plays nothing; a source plays from Play until Stop.</summary>

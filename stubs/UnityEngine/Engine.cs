@@ -386,7 +386,6 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
             go.tag = source.tag;
-            go.layer = source.layer;
             go.activeSelfValue = source.activeSelfValue;
             Transform st = source.transform, t = go.transform;
             t.localPosition = st.localPosition;
@@ -533,7 +532,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; } = 0.02f;
         public static float fixedDeltaTime => 0.02f;
         public static float timeScale { get; set; } = 1f;
-        public static float time => (float)Engine.time;
     }
 }
 

@@ -41,7 +41,6 @@ namespace UnityEngine
         internal bool dontDestroy;
 
         public string tag { get; set; } = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
 
@@ -130,7 +129,6 @@ namespace UnityEngine
             get { return enabledValue; }
             set { if (enabledValue != value) { enabledValue = value; Engine.EnabledChanged(this); } }
         }
-        public bool isActiveAndEnabled => enabledValue && owner.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
