@@ -16,7 +16,7 @@ namespace UnityEngine
         static readonly List<Routine> routines = new List<Routine>();
         static readonly List<(MonoBehaviour target, double at, string method)> invokes = new List<(MonoBehaviour, double, string)>();
         static readonly List<Object> toDestroy = new List<Object>();
-        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static string pendingScene;
         static AsyncOperation pendingOperation;
         static int building;
@@ -130,7 +130,7 @@ namespace UnityEngine
 
         static MethodInfo Method(Type type, string name, int parameters)
         {
-            if (methods.TryGetValue((type, name), out MethodInfo found)) return found;
+            if (methods.TryGetValue((type, name, parameters), out MethodInfo found)) return found;
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -141,7 +141,7 @@ namespace UnityEngine
                     }
                 if (found != null) break;
             }
-            methods[(type, name)] = found;
+            methods[(type, name, parameters)] = found;
             return found;
         }
 
