@@ -156,11 +156,11 @@ public static class MenuScene
         master.speedImage = Add<Image>("Engine tab", m);
         master.brakesImage = Add<Image>("Brakes tab", m);
         master.capacityImage = Add<Image>("Capacity tab", m);
-        for (int i = 1; i <= 3; i++)
+        Image[] tabs = { master.speedImage, master.brakesImage, master.capacityImage };
+        for (int i = 0; i < tabs.Length; i++)
         {
-            int type = i;
-            new[] { master.speedImage, master.brakesImage, master.capacityImage }[i - 1].gameObject.AddComponent<Button>()
-                .onClick.AddListener(() => master.ChooseCurrentUpgrade(type));
+            int type = i + 1;
+            tabs[i].gameObject.AddComponent<Button>().onClick.AddListener(() => master.ChooseCurrentUpgrade(type));
         }
         master.speedText = Label("Shop engine", m);
         master.brakesText = Label("Shop brakes", m);

@@ -44,7 +44,8 @@ public class SubwayGenerator : MonoBehaviour
         // The near end's turn lies before z = 0. Leaving a Finish node turns the train around, so a
         // free ride starts on the plain run-up after it.
         float z = -turn_length;
-        Vector3[] turn = Mirror(Loop(), turn_length);
+        Vector3[] loop = Loop();
+        Vector3[] turn = Mirror(loop, turn_length);
         nodes.Add(AddNode(subway, "Line start turn", NodeType.Finish, ref z, turn_length, Reversed(turn), turn, ""));
         nodes.Add(AddNode(subway, "Line start", NodeType.Rail, ref z, run_up, Straight(2, 0, run_up), Straight(-2, run_up, 0), ""));
         for (int i = 0; i < stations.Count; i++)
@@ -63,7 +64,7 @@ public class SubwayGenerator : MonoBehaviour
             nodes.Add(station);
         }
         // The far end turns the train around onto the reverse track.
-        nodes.Add(AddNode(subway, "Line end", NodeType.Finish, ref z, 0, Loop(), Reversed(Loop()), ""));
+        nodes.Add(AddNode(subway, "Line end", NodeType.Finish, ref z, 0, loop, Reversed(loop), ""));
 
         // An end node's missing neighbour is the node itself.
         for (int i = 0; i < nodes.Count; i++)
