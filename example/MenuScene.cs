@@ -31,6 +31,7 @@ public static class MenuScene
         GameObject upgrades = Obj("Upgrades", canvas, false);
         GameObject loading = Obj("Loading", canvas, false);
         GameObject garage = Obj("SelectTrain", canvas, false);
+        GameObject shop = Obj("Shop panel", canvas, false);
         GameObject achievements = Obj("Achievements panel", canvas, false);
         GameObject wheel = Obj("Wheel panel", canvas, false);
         menu.Start = start;
@@ -89,10 +90,14 @@ public static class MenuScene
         }
         Btn("Level back", level.transform, Swap(level, line));
 
-        MakeShop(upgrades.transform);
-        Btn("Upgrades back", upgrades.transform, Swap(upgrades, start));
+        ShopBlock first = MakeShop(shop.transform);
+        // The shop opens with the first train selected, so that the Go shown goes with it.
+        Btn("Shop", start.transform, () => { Swap(start, shop)(); first.SelectTrain(); });
+        Btn("Shop back", shop.transform, () => { Swap(shop, start)(); menu.GoldUpgrade(); });
+        MakeUpgrades(upgrades.transform);
+        Btn("Upgrades back", upgrades.transform, () => { Swap(upgrades, start)(); menu.GoldUpgrade(); });
         MakeGarage(garage.transform, menu);
-        Btn("Garage back", garage.transform, Swap(garage, start));
+        Btn("Garage back", garage.transform, () => { Swap(garage, start)(); menu.GoldUpgrade(); });
 
         // Loading panel; the Loading component stays on an active object, where it can be found.
         Label("Loading text", loading.transform, "Loading...");
@@ -127,10 +132,10 @@ public static class MenuScene
         return button;
     }
 
-    /// <summary>The Upgrades panel: a block for each train, and the upgrades of the selected one.</summary>
-    static void MakeShop(Transform panel)
+    /// <summary>The Shop panel: a block for each train.</summary>
+    static ShopBlock MakeShop(Transform panel)
     {
-        Transform shop = Obj("Shop", panel).transform;
+        Transform shop = Obj("Shop blocks", panel).transform;
         for (int i = 0; i < 3; i++)
         {
             string name = "Train " + (i + 1);
@@ -148,7 +153,12 @@ public static class MenuScene
             block.goButton = Btn(name + " go", t, null, false);
             block.selectButton = Btn(name + " select", t);
         }
+        return shop.GetChild(0).GetComponent<ShopBlock>();
+    }
 
+    /// <summary>The Upgrades panel: the selected train and its upgrades.</summary>
+    static void MakeUpgrades(Transform panel)
+    {
         UpgradeMaster master = Add<UpgradeMaster>("Upgrade master", panel);
         Transform m = master.transform;
         master.prev = Btn("Prev train", m, () => master.ChooseTrain(-1));
@@ -203,14 +213,16 @@ public static class MenuScene
         picker.coins_text = Label("Garage coins", panel);
         picker.go_button = Btn("Garage go", panel, menu.LoadGame).gameObject;
         picker.price_button = Btn("Garage buy", panel, picker.Buy).gameObject;
-        picker.next_button = Btn("Garage next", panel, picker.NextTrain);
-        picker.prev_button = Btn("Garage prev", panel, picker.PrevTrain);
+        // The upgrade rows are shown again for the train that the picker moves to.
+        GameObject rows = Obj("Garage upgrades", panel);
+        picker.next_button = Btn("Garage next", panel, () => { picker.NextTrain(); rows.SetActive(false); rows.SetActive(true); });
+        picker.prev_button = Btn("Garage prev", panel, () => { picker.PrevTrain(); rows.SetActive(false); rows.SetActive(true); });
         picker.prev_button.interactable = false;
 
         foreach (UpgradeType type in new[] { UpgradeType.Engine, UpgradeType.Brakes, UpgradeType.Capacity })
         {
             string name = type + " item";
-            UpgradeItem item = Add<UpgradeItem>(name, panel);
+            UpgradeItem item = Add<UpgradeItem>(name, rows.transform);
             item.type = type;
             item.level_label = Label(name + " level", item.transform);
             item.price_label = Label(name + " price", item.transform);

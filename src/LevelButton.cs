@@ -21,6 +21,9 @@ public class LevelButton : MonoBehaviour {
 		// Child 1 (mission image) and child 2 (text) start hidden, and only Open shows them again.
 		transform.GetChild(1).GetComponent<Image>().enabled = false;
 		transform.GetChild(2).GetComponent<Text>().enabled = false;
+		// Locked until Open, so a button opened for another line does not stay open.
+		GetComponent<Button> ().interactable = false;
+		block_image.enabled = true;
 		// Sibling order gives the mission number: the first child is mission 1.
 		id = transform.GetSiblingIndex () + 1;
 

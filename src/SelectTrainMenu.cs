@@ -28,6 +28,8 @@ public class SelectTrainMenu : MonoBehaviour {
 
 	void OnEnable()
 	{
+		// The train shown is the one the game starts with, whatever another panel selected.
+		StaticData.SelectedTrain = selected_train;
 		UpdateHUDs ();
 	}
 

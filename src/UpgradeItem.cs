@@ -53,13 +53,15 @@ public class UpgradeItem : MonoBehaviour {
 
 	private void UpdateButton()
 	{
-        // At the last price index the buy button is hidden. With 10 prices, level 9 is the top.
+        // At the last price index the buy button is hidden, below it shown. With 10 prices, level 9
+        // is the top.
         if (StaticData.Upgrades[StaticData.SelectedTrain][type].level == StaticData.Upgrades[StaticData.SelectedTrain][type].prices.Length - 1)
         {
 			buy_button.SetActive(false);
 		}
 		else
 		{
+			buy_button.SetActive(true);
 			price_label.text = GetPrice.ToString();
 
 

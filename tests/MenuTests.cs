@@ -30,7 +30,9 @@ public class MenuTests : GameTest
         Assert.True(Shows("[Line 3]") && Shows("[Next lines] (disabled)"));
         Press("Prev lines", "Line 1");
         Assert.True(Shows("[Mission 3]") && Shows("[Mission 4] (disabled)"));
-        Press("Mission 3");
+        Press("Level back", "Next lines", "Line 3");
+        Assert.True(Shows("[Mission 3] (disabled)"));
+        Press("Level back", "Prev lines", "Line 1", "Mission 3");
         Assert.Equal(3, StaticData.CurrentLevel);
         Assert.Equal("Udyog Nagar", StaticData.GetMission(3).station_finish);
         Assert.True(Shows("[Go]"));
@@ -62,11 +64,15 @@ public class MenuTests : GameTest
         Assert.Equal("0,0,0,True", PlayerPrefs.GetString("Train1"));
         Assert.True(Shows("[Garage go]"));
 
-        Press("Garage back", "Play", "Arcade", "Free ride 1", "Train 2 select");
+        Press("Garage back", "Play", "Arcade", "Free ride 1", "Next train");
+        Assert.True(Shows("Train price: 8700") && !Shows("[Go]"));
+        Press("Buy train", "Upgrades back", "Garage");
+        // The garage and the shop start the train they show, not the one another panel chose.
         Assert.Equal(1, StaticData.SelectedTrain);
-        Press("Next train");
-        Assert.True(Shows("Train price: 8700"));
-        Press("Buy train", "Prev train", "Go");
+        Press("Garage back", "Shop");
+        Assert.True(Shows("[Train 1 go]") && !Shows("[Train 2 go]"));
+        Assert.Equal(0, StaticData.SelectedTrain);
+        Press("Train 2 select", "Train 2 go");
         Host.Frames(1);
         Assert.Equal(400, StaticData.gold);
         Assert.True(Host.Find("Train set 2").activeSelf);
@@ -87,6 +93,8 @@ public class MenuTests : GameTest
         Assert.True(Shows("[Buy engine] (disabled)"));
         Assert.False(Shows("[Buy upgrade]"));
         Assert.True(Shows("Shop brakes: 1/10") && Shows("[Buy brakes]"));
+        Press("Upgrades back");
+        Assert.True(Shows("Coins: 370"));
     }
 
     [Fact]
@@ -104,6 +112,12 @@ public class MenuTests : GameTest
         Assert.Equal(0, StaticData.gold);
         Assert.True(Shows("Brakes item level: LEVEL 10"));
         Assert.False(Shows("[Brakes item buy]"));
+        // The rows follow the train shown, and buy its next level.
+        StaticData.gold = 30;
+        Press("Garage next", "Brakes item buy");
+        Assert.Equal(1, StaticData.Upgrades[1][UpgradeType.Brakes].level);
+        Press("Garage back");
+        Assert.True(Shows("Coins: 0"));
     }
 
     [Fact]
@@ -118,6 +132,9 @@ public class MenuTests : GameTest
         Assert.True(Shows("Coins: " + (500 + won)));
         Assert.True(won == 0 ? Shows("Wheel lose text: No luck this time") : Shows("Wheel win count: " + won));
         Assert.True(Shows("[Spin]"));
+        NewProcess();
+        Load("Menu");
+        Assert.True(Shows("Coins: " + (500 + won)));
     }
 
     [Fact]

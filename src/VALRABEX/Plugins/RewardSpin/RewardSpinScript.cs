@@ -112,13 +112,14 @@ namespace VALRABEX.Plugins.RewardSpin
 		}
 
 		/// <summary>
-		/// Coins go both to the stored "money" key and to StaticData.gold, then the menu is
-		/// refreshed, so a MenuController must exist in the scene.
+		/// Coins go both to the stored "money" key and to StaticData.gold, which is saved, then the
+		/// menu is refreshed, so a MenuController must exist in the scene.
 		/// </summary>
 		public void AddMoney(int count)
         {
 			money += count;
 			StaticData.gold += count;
+			StaticData.Save();
 			FindObjectOfType<MenuController>().GoldUpgrade();
 			Debug.Log("Добавлено " + count + " монет");
 		}
