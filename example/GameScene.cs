@@ -77,10 +77,11 @@ public static class GameScene
         }, false);
         RCCEnterExitPlayer player = walker.AddComponent<RCCEnterExitPlayer>();
         player.getInButton = Btn("Get in", hud, null, false);
-        player.getInCarriageButton = Btn("Get in carriage", hud, null, false);
-        player.getOutCarriageButton = Btn("Get out of carriage", hud, null, false);
-        player.getInCabinButton = Btn("Get in cabin", hud, null, false);
-        player.getOutCabinButton = Btn("Get out of cabin", hud, null, false);
+        // The carriage and cabin buttons are the walker's, and go with it.
+        player.getInCarriageButton = Btn("Get in carriage", walker.transform, null, false);
+        player.getOutCarriageButton = Btn("Get out of carriage", walker.transform, null, false);
+        player.getInCabinButton = Btn("Get in cabin", walker.transform, null, false);
+        player.getOutCabinButton = Btn("Get out of cabin", walker.transform, null, false);
         BoxCollider body = walker.AddComponent<BoxCollider>();
         body.center = new Vector3(0, 0.9f, 0);
         body.size = new Vector3(0.6f, 1.8f, 0.6f);
@@ -89,7 +90,7 @@ public static class GameScene
         mc.passengerPopup = Obj("Passenger popup", hud, false);
         Label("Ride question", mc.passengerPopup.transform, "Ride to the next station for 300 coins?");
         Btn("Ride", mc.passengerPopup.transform, () => { mc.StartPassengerMode(); mc.Resume(); mc.passengerPopup.SetActive(false); });
-        Btn("Cancel", mc.passengerPopup.transform, () => { mc.Resume(); mc.passengerPopup.SetActive(false); });
+        Btn("Cancel", mc.passengerPopup.transform, () => { mc.Resume(); mc.passengerPopup.SetActive(false); mc.passengerButton.gameObject.SetActive(true); });
 
         Btn("Resume", pause.transform, () => { mc.Resume(); pause.SetActive(false); });
         Btn("Pause restart", pause.transform, mc.Restart);

@@ -222,8 +222,10 @@ public class GameEvents : MonoBehaviour {
 				win_method ();
 				return;
 			}
-			if (st.name == mission.station_finish && !mission.freeride)
+			if (st.name == mission.station_finish && !mission.freeride) {
 				lose_method ();
+				return;
+			}
 			if (mission.freeride) {
 				AddGold (-40);
 				penalty.Show ("Station Penalty", 40);

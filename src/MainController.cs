@@ -799,8 +799,8 @@ public class MainController : MonoBehaviour
             {
                 case 1:
                     // The level counter advances only when the newest level is won and it is below
-                    // 10. Any other win on this line increments LastLine.
-                    if (StaticData.CurrentLevel == StaticData.LastUsLevel && StaticData.LastUsLevel < 10)
+                    // the line's 15 missions. Any other win on this line increments LastLine.
+                    if (StaticData.CurrentLevel == StaticData.LastUsLevel && StaticData.LastUsLevel < 15)
                     {
                         StaticData.LastUsLevel++;
                     }
@@ -810,7 +810,7 @@ public class MainController : MonoBehaviour
                     }
                     break;
                 case 2:
-                    if (StaticData.CurrentLevel == StaticData.LastUkLevel && StaticData.LastUkLevel < 10)
+                    if (StaticData.CurrentLevel == StaticData.LastUkLevel && StaticData.LastUkLevel < 15)
                     {
                         StaticData.LastUkLevel++;
                     }
@@ -820,7 +820,7 @@ public class MainController : MonoBehaviour
                     }
                     break;
                 case 3:
-                    if (StaticData.CurrentLevel == StaticData.LastJapLevel && StaticData.LastJapLevel < 10)
+                    if (StaticData.CurrentLevel == StaticData.LastJapLevel && StaticData.LastJapLevel < 15)
                     {
                         StaticData.LastJapLevel++;
                     }
@@ -830,7 +830,7 @@ public class MainController : MonoBehaviour
                     }
                     break;
                 case 4:
-                    if (StaticData.CurrentLevel == StaticData.LastFourLevel && StaticData.LastFourLevel < 10)
+                    if (StaticData.CurrentLevel == StaticData.LastFourLevel && StaticData.LastFourLevel < 15)
                     {
                         StaticData.LastFourLevel++;
                     }

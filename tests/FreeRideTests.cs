@@ -94,12 +94,14 @@ public class FreeRideTests : GameTest
     {
         Play(2, 0);
         StopAt("Versova");
-        Press("Get out");
+        Press("Doors", "Get out");
         Host.Frames(1);
         Assert.False(MC.trainUi[0].activeSelf);
         Assert.Equal(Host.Find("Versova exit").transform.position, MC.fpsController.transform.position);
+        Assert.True(Shows("[Get in carriage]"));
         Press("Get in");
         Assert.True(MC.trainUi[0].activeSelf);
+        Assert.False(Shows("[Get in carriage]"));
         Assert.False(MC.fpsController.activeSelf);
         Assert.False(MC.onFoot);
     }
@@ -111,7 +113,7 @@ public class FreeRideTests : GameTest
         StopAt("Versova");
         Press("Doors", "Get out");
         Host.Frames(1);
-        Press("Get in carriage", "Passenger", "Ride");
+        Press("Get in carriage", "Passenger", "Cancel", "Passenger", "Ride");
         Assert.Equal(250, StaticData.gold);
         Host.Seconds(70);
         Assert.False(MC.isPassenger);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -72,7 +73,12 @@ public class MissionTests : GameTest
         StaticData.LastUsLevel = 10;
         StaticData.CurrentLevel = 10;
         MC.Win();
-        Assert.Equal(10, StaticData.LastUsLevel);
+        Assert.Equal(11, StaticData.LastUsLevel);
+        Assert.Equal(1, StaticData.LastLine);
+        StaticData.LastUsLevel = 15;
+        StaticData.CurrentLevel = 15;
+        MC.Win();
+        Assert.Equal(15, StaticData.LastUsLevel);
         Assert.Equal(2, StaticData.LastLine);
         Assert.Equal(2, PlayerPrefs.GetInt("line"));
     }
@@ -80,10 +86,19 @@ public class MissionTests : GameTest
     [Fact]
     public void LeavingTheStationsAndTheFinishFromTheEndScreens()
     {
-        Play(1, 1);
-        SkipTutorial();
-        StopAt("Rajdhani Park", 12);
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            Play(1, 1);
+            SkipTutorial();
+            StopAt("Rajdhani Park", 12);
+        }
+        finally { Console.SetOut(console); }
         Assert.True(Shows("Lose reason: MISSION FAILED"));
+        // The finish passed loses once: an ad at the start and one at the loss.
+        Assert.Equal(2, output.ToString().Split("Ad: an interstitial").Length - 1);
         Press("Lose restart");
         Host.Frames(1);
         Assert.True(ShowsStart("Supervisor: Welcome"));
