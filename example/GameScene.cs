@@ -46,7 +46,8 @@ public static class GameScene
         mc.minmap = Add<Minimap>("Minimap", ui);
         mc.minmap.station = Rect("Minimap station", mc.minmap.transform);
         mc.minmap.label = Label("Next station", mc.minmap.transform);
-        // A station's marker leaves the map 590 m after it is shown, before the next one is near.
+        // A station's marker is shown as the train enters the rail node before it, and leaves the
+        // map 590 m later, well before the next station, 1550 m on.
         mc.minmap.offset = -50;
         mc.minmap.multipler = 10;
         mc.cabine = Img("Cabine", ui);
@@ -199,14 +200,14 @@ public static class GameScene
         events.timer = Add<Timer>("Timer", hud, false);
         events.timer.label = Label("Time left", events.timer.transform);
 
-        // A tunnel over the middle of line 1's first stretch, between its first two stations.
+        // A tunnel over the middle rail node between line 1's first two stations.
         events.Tunnels = Obj("Tunnels");
         BoxCollider tunnel = Add<BoxCollider>("Tunnel", events.Tunnels.transform);
         tunnel.gameObject.AddComponent<MeshRenderer>();
         tunnel.tag = "LightOutTrigger";
         tunnel.isTrigger = true;
-        tunnel.transform.position = new Vector3(0, 2, 550);
-        tunnel.size = new Vector3(14, 8, 200);
+        tunnel.transform.position = new Vector3(0, 2, 950);
+        tunnel.size = new Vector3(14, 8, 1000);
         return events;
     }
 

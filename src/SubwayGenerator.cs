@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Builds a line's track under MainController.subway, straight along +z: a Finish node at each end,
 /// a run-up into the first station, a Station node for each station and three rail nodes between
-/// two stations. A node's direct track runs at x = +2 and its reverse track at x = -2, with a
-/// waypoint every 5 units, and its first waypoint is the previous node's last one.
+/// two stations, the middle one long. A node's direct track runs at x = +2 and its reverse track
+/// at x = -2, with a waypoint every 5 units, and its first waypoint is the previous node's last one.
 /// </summary>
 public class SubwayGenerator : MonoBehaviour
 {
@@ -16,6 +16,9 @@ public class SubwayGenerator : MonoBehaviour
     const float turn_length = 70f;
     const float station_length = 150f;
     const float rail_length = 200f;
+    // A speed limit shows only on the middle rail node, and checks the speed after a ten-second
+    // blink: at 60 units a second a train stays on this node for about 17 s.
+    const float limit_rail_length = 1000f;
     // The direct stop sign stands this far along a station node; the reverse one as far from its
     // other end.
     const float stop_at = 120f;
@@ -54,8 +57,9 @@ public class SubwayGenerator : MonoBehaviour
             {
                 for (int r = 1; r <= 3; r++)
                 {
-                    nodes.Add(AddNode(subway, "Rail " + stations[i - 1] + " " + r, NodeType.Rail, ref z, rail_length,
-                        Straight(2, 0, rail_length), Straight(-2, rail_length, 0), r == 2 ? "some_train_enable" : ""));
+                    float length = r == 2 ? limit_rail_length : rail_length;
+                    nodes.Add(AddNode(subway, "Rail " + stations[i - 1] + " " + r, NodeType.Rail, ref z, length,
+                        Straight(2, 0, length), Straight(-2, length, 0), r == 2 ? "some_train_enable" : ""));
                 }
             }
             SubwayNode station = AddNode(subway, stations[i], NodeType.Station, ref z, station_length,

@@ -22,7 +22,7 @@ public class DrivingTests : GameTest
         Press("Reverse");
         Assert.False(MC.revers_direction.isOn);
 
-        DriveTo(700);
+        DriveTo(1460);
         Assert.True(Shows("Next station: Rajdhani Park"));
         Set("Throttle", 0);
         Set("Brake", 1);

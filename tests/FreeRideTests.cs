@@ -32,9 +32,11 @@ public class FreeRideTests : GameTest
     [Fact]
     public void AFreeRideOnTheNewestLineEndsOnTheNewLineScreen()
     {
-        Play(1, 0);
-        StaticData.gold = 5000;
-        DriveTo(10800);
+        // The train starts near the end of the line, at the start of mission 7, on a free ride.
+        Play(1, 7);
+        SkipTutorial();
+        MC.events.Mission = new Mission("Satguru Ramsingh Marg", "Kirti Nagar", 0) { freeride = true };
+        DriveTo(22000);
         Assert.True(Shows("New line text: A new line is open!"));
         Assert.Equal(0, Time.timeScale);
         Assert.Equal(2, PlayerPrefs.GetInt("line"));
@@ -60,7 +62,11 @@ public class FreeRideTests : GameTest
         Assert.Equal(430, StaticData.gold);
         Assert.False(signal.Active);
 
-        MC.events.speed_limit.Activate();
+        // The game shows a limit itself, when its countdown is due, on the long middle rail node.
+        typeof(GameEvents).GetField("time_to_next_speed_limit", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(MC.events, 0f);
+        DriveTo(451);
+        Assert.Equal("Rail Versova 2", MC.node.name);
+        Assert.True(MC.events.speed_limit.Active);
         Host.Seconds(10.1f);
         Assert.Equal(400, StaticData.gold);
         Assert.True(Shows("Penalty type: Speed Penalty"));

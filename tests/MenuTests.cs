@@ -235,7 +235,7 @@ public class MenuTests : GameTest
             Press("Win restart");
             Host.Frames(1);
             SkipTutorial();
-            DriveTo(4000);
+            DriveTo(8000);
             Press("Pause", "Rate us");
         }
         finally { Console.SetOut(console); }

@@ -118,12 +118,12 @@ public class MissionTests : GameTest
     {
         Play(1, 13);
         SkipTutorial();
-        DriveTo(1000);
+        DriveTo(1800);
         Assert.True(Shows("Lose reason: MISSION FAILED"));
 
         Play(1, 3);
         SkipTutorial();
-        DriveTo(2700);
+        DriveTo(5000);
         Assert.Equal(1, Time.timeScale);
         StopAt("Udyog Nagar", -20);
         Assert.False(Shows("Reward: 70"));
@@ -159,7 +159,7 @@ public class MissionTests : GameTest
         Play(1, 1);
         SkipTutorial();
         MC.events.Mission = new Mission("Mundka", "Rajdhani Park", 15) { just_reach = true };
-        DriveTo(1000);
+        DriveTo(1800);
         Assert.True(Shows("Reward: 15"));
     }
 
