@@ -46,9 +46,11 @@ public class FreeRideTests : GameTest
     public void PenaltiesForAPassedStationARedSignalAndSpeedingAndTheCoinFloor()
     {
         Play(2, 0);
+        void Countdown(string name, float seconds) =>
+            typeof(GameEvents).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(MC.events, seconds);
         // The game's own signals and limits come at random times; they are kept away here.
-        foreach (string countdown in new[] { "time_to_next_semaphore", "time_to_next_speed_limit" })
-            typeof(GameEvents).GetField(countdown, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(MC.events, 1000f);
+        Countdown("time_to_next_semaphore", 1000);
+        Countdown("time_to_next_speed_limit", 1000);
         DriveTo(300);
         Assert.Equal(460, StaticData.gold);
         Assert.True(Shows("Penalty type: Station Penalty"));
@@ -63,7 +65,7 @@ public class FreeRideTests : GameTest
         Assert.False(signal.Active);
 
         // The game shows a limit itself, when its countdown is due, on the long middle rail node.
-        typeof(GameEvents).GetField("time_to_next_speed_limit", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(MC.events, 0f);
+        Countdown("time_to_next_speed_limit", 0);
         DriveTo(451);
         Assert.Equal("Rail Versova 2", MC.node.name);
         Assert.True(MC.events.speed_limit.Active);

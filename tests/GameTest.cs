@@ -86,6 +86,21 @@ public abstract class GameTest : IDisposable
         Host.Frames(1);
     }
 
+    /// <summary>What the game prints on the console while it plays.</summary>
+    protected static string Printed(Action play)
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try { play(); }
+        finally { Console.SetOut(console); }
+        return output.ToString();
+    }
+
+    /// <summary>How many interstitial ads the printed text tells of.</summary>
+    protected static int Interstitials(string printed) =>
+        Array.FindAll(printed.Split('\n'), l => l.StartsWith("Ad: an interstitial")).Length;
+
     /// <summary>Clicks through the tutorial, which resumes the game at its last click.</summary>
     protected static void SkipTutorial()
     {

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -220,10 +218,7 @@ public class MenuTests : GameTest
     [Fact]
     public void AdsTheRatingPromptAndTheLinks()
     {
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try
+        string output = Printed(() =>
         {
             Load("Menu");
             Press("More games");
@@ -237,13 +232,11 @@ public class MenuTests : GameTest
             SkipTutorial();
             DriveTo(8000);
             Press("Pause", "Rate us");
-        }
-        finally { Console.SetOut(console); }
-        string[] lines = output.ToString().Split('\n');
-        Assert.Contains("Opening URL: https://example.com/more-games", output.ToString());
-        Assert.Contains("Opening URL: https://example.com/rate", output.ToString());
-        Assert.Contains("Rate us:", output.ToString());
+        });
+        Assert.Contains("Opening URL: https://example.com/more-games", output);
+        Assert.Contains("Opening URL: https://example.com/rate", output);
+        Assert.Contains("Rate us:", output);
         // At the start, at the win, again at the restart's start, and at the lose.
-        Assert.Equal(4, Array.FindAll(lines, l => l.StartsWith("Ad: an interstitial")).Length);
+        Assert.Equal(4, Interstitials(output));
     }
 }

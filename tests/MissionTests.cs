@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -86,19 +85,15 @@ public class MissionTests : GameTest
     [Fact]
     public void LeavingTheStationsAndTheFinishFromTheEndScreens()
     {
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try
+        string output = Printed(() =>
         {
             Play(1, 1);
             SkipTutorial();
             StopAt("Rajdhani Park", 12);
-        }
-        finally { Console.SetOut(console); }
+        });
         Assert.True(Shows("Lose reason: MISSION FAILED"));
         // The finish passed loses once: an ad at the start and one at the loss.
-        Assert.Equal(2, output.ToString().Split("Ad: an interstitial").Length - 1);
+        Assert.Equal(2, Interstitials(output));
         Press("Lose restart");
         Host.Frames(1);
         Assert.True(ShowsStart("Supervisor: Welcome"));
