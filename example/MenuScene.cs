@@ -108,7 +108,9 @@ public static class MenuScene
         MakeWheel(canvas, wheel, wheelButton);
 
         AchievementGroup group = achievements.AddComponent<AchievementGroup>();
+        // One shown achievement takes the one slot of the first layout.
         group.parents = new[] { Obj("Achievement slots", achievements.transform).transform };
+        Obj("Achievement slot 1", group.parents[0]).transform.position = new Vector3(0, 120, 0);
         AchivView view = Add<AchivView>("Speed lover", achievements.transform);
         view.key = "speed_lover";
         view.level_label = Label("Speed lover level", view.transform);

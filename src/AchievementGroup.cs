@@ -15,6 +15,10 @@ public class AchievementGroup : MonoBehaviour {
 
 	void OnEnable () {
 		List<AchivView> achiev_to_show = new List<AchivView> ();
+		// An achievement is shown once its level is above 0.
+		foreach (AchivView achiev in achievs)
+			if (achiev.Level > 0)
+				achiev_to_show.Add(achiev);
 		// With nothing to show, only the placeholder label is enabled and no layout is picked.
 		if (achiev_to_show.Count == 0) {
 			no_achieves_label.SetActive(true);

@@ -41,13 +41,15 @@ public class LineButton : MonoBehaviour {
 			transform.GetComponentInChildren<Text> ().enabled = true;
 		}
 
-		// This block runs on every enable, so the button always ends up open and interactable
-		// whatever the checks above set.
-		img.sprite = open;
-		GetComponent<Button> ().interactable = true;
+		// A button marked as an open level shows as open whatever the checks above set.
+		if (isOpenLevel)
+		{
+			img.sprite = open;
+			GetComponent<Button> ().interactable = true;
 
-		transform.GetChild(2).GetComponent<Image>().enabled = false;
-		transform.GetComponentInChildren<Text> ().enabled = true;
+			transform.GetChild(2).GetComponent<Image>().enabled = false;
+			transform.GetComponentInChildren<Text> ().enabled = true;
+		}
 
 
 

@@ -208,15 +208,17 @@ public class UpgradeMaster : MonoBehaviour
 
         SpeedUpgradeTextInfo.text = "+1";
 
-        // At level 9 the price display is hidden, and nothing here shows it again if the level is
-        // later lower.
+        // At level 9 the price display is hidden, and below it shown again.
         if (StaticData.Upgrades[StaticData.SelectedTrain][UpgradeType.Engine].level == 9)
         {
             SpeedUpgradeTextInfo.enabled = false;
             SpeedDisplayPrice.gameObject.SetActive(false);
         }
         else
+        {
             SpeedUpgradeTextInfo.enabled = true;
+            SpeedDisplayPrice.gameObject.SetActive(true);
+        }
 
         BrakeUpgradeTextInfo.text = "+1";
         if (StaticData.Upgrades[StaticData.SelectedTrain][UpgradeType.Brakes].level == 9)
@@ -227,6 +229,7 @@ public class UpgradeMaster : MonoBehaviour
         else
         {
             BrakeUpgradeTextInfo.enabled = true;
+            BrakeDisplayPrice.gameObject.SetActive(true);
         }
 
 
@@ -239,6 +242,7 @@ public class UpgradeMaster : MonoBehaviour
         else
         {
             CapacityUpgradeTextInfo.enabled = true;
+            CapacityDisplayPrice.gameObject.SetActive(true);
         }
     }
 

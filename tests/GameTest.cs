@@ -69,12 +69,13 @@ public abstract class GameTest : IDisposable
     protected static bool ShowsStart(string start) => Host.Screen().Exists(l => l.StartsWith(start));
 
     /// <summary>
-    /// From the menu: controls, line, mission (0 for a free ride), the first train, Go. A mission
-    /// past the first is unlocked first, as a saved game would have it.
+    /// From the menu: controls, line, mission (0 for a free ride), the first train, Go. A mission's
+    /// line and a mission past the first are unlocked first, as a saved game would have them.
     /// </summary>
     protected static void Play(int line, int mission, string controls = "Arcade")
     {
         Load("Menu");
+        if (mission > 0) StaticData.LastLine = Math.Max(StaticData.LastLine, line);
         if (line == 1) StaticData.LastUsLevel = Math.Max(StaticData.LastUsLevel, mission);
         if (line == 2) StaticData.LastUkLevel = Math.Max(StaticData.LastUkLevel, mission);
         if (line == 3) StaticData.LastJapLevel = Math.Max(StaticData.LastJapLevel, mission);

@@ -25,7 +25,8 @@ public class MenuTests : GameTest
         Press("Play", "Arcade");
         Assert.False(Shows("[Line 3]"));
         Press("Next lines");
-        Assert.True(Shows("[Line 3]") && Shows("[Next lines] (disabled)"));
+        Assert.True(Shows("[Line 3] (disabled)") && Shows("[Free ride 3]") && Shows("[Next lines] (disabled)"));
+        StaticData.LastLine = 3;
         Press("Prev lines", "Line 1");
         Assert.True(Shows("[Mission 3]") && Shows("[Mission 4] (disabled)"));
         Press("Level back", "Next lines", "Line 3");
@@ -91,6 +92,9 @@ public class MenuTests : GameTest
         Assert.True(Shows("[Buy engine] (disabled)"));
         Assert.False(Shows("[Buy upgrade]"));
         Assert.True(Shows("Shop brakes: 1/10") && Shows("[Buy brakes]"));
+        Assert.False(ShowsStart("Engine price"));
+        Press("Next train");
+        Assert.True(Shows("Engine price: 30"));
         Press("Upgrades back");
         Assert.True(Shows("Coins: 370"));
     }
@@ -164,6 +168,13 @@ public class MenuTests : GameTest
         Press("Achievements");
         Assert.True(Shows("No achievements: No achievements yet"));
         Assert.False(Host.Find("Speed lover").activeSelf);
+
+        // An achievement with a level takes the slot, and the empty label stays hidden.
+        Load("Menu");
+        Host.Find("Speed lover").GetComponent<AchivView>().Level = 1;
+        Press("Achievements");
+        Assert.True(Shows("Speed lover level: LEVEL 1") && !ShowsStart("No achievements"));
+        Assert.Equal(Host.Find("Achievement slot 1").transform.position, Host.Find("Speed lover").transform.position);
     }
 
     [Fact]
