@@ -303,8 +303,10 @@ public class GameEvents : MonoBehaviour {
 		Debug.Log("LEAVE STATION");
 		DisableCabinEnter(false);
 		MainController.Instance.mainTrain.prev.cabin.GetComponent<MeshCollider>().enabled = false;
-		if (st.name == mission.station_finish && !mission.freeride)
+		if (st.name == mission.station_finish && !mission.freeride) {
 			lose_method();
+			return;
+		}
 		if (not_stoped_at_station_yet) {
 			if (mission.freeride) {
 				AddGold (-40);

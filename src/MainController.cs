@@ -300,7 +300,7 @@ public class MainController : MonoBehaviour
         }
 
         t1.position = node.transform.TransformPoint(revers ? node.WayPointRevers[ind] : node.WayPointDirect[ind]);
-        t2.position = node.transform.TransformPoint(node.WayPointDirect[ind + 1]);
+        t2.position = node.transform.TransformPoint(revers ? node.WayPointRevers[ind + 1] : node.WayPointDirect[ind + 1]);
 
         player.Init(t1, t2);
         SelectNextWP();
@@ -799,12 +799,13 @@ public class MainController : MonoBehaviour
             {
                 case 1:
                     // The level counter advances only when the newest level is won and it is below
-                    // the line's 15 missions. Any other win on this line increments LastLine.
+                    // the line's 15 missions. Winning the last mission of the newest line unlocks
+                    // the next line.
                     if (StaticData.CurrentLevel == StaticData.LastUsLevel && StaticData.LastUsLevel < 15)
                     {
                         StaticData.LastUsLevel++;
                     }
-                    else
+                    else if (StaticData.CurrentLevel == StaticData.LastUsLevel && StaticData.CurrentLine == StaticData.LastLine)
                     {
                         StaticData.LastLine++;
                     }
@@ -814,7 +815,7 @@ public class MainController : MonoBehaviour
                     {
                         StaticData.LastUkLevel++;
                     }
-                    else
+                    else if (StaticData.CurrentLevel == StaticData.LastUkLevel && StaticData.CurrentLine == StaticData.LastLine)
                     {
                         StaticData.LastLine++;
                     }
@@ -824,7 +825,7 @@ public class MainController : MonoBehaviour
                     {
                         StaticData.LastJapLevel++;
                     }
-                    else
+                    else if (StaticData.CurrentLevel == StaticData.LastJapLevel && StaticData.CurrentLine == StaticData.LastLine)
                     {
                         StaticData.LastLine++;
                     }
@@ -834,7 +835,7 @@ public class MainController : MonoBehaviour
                     {
                         StaticData.LastFourLevel++;
                     }
-                    else
+                    else if (StaticData.CurrentLevel == StaticData.LastFourLevel && StaticData.CurrentLine == StaticData.LastLine)
                     {
                         StaticData.LastLine++;
                     }
@@ -957,7 +958,9 @@ public class MainController : MonoBehaviour
         else
         {
             doorsOpen = false;
-            station_now.DoorsClosed(!revers);
+            // Doors left open after departure close away from any station.
+            if (station_now != null)
+                station_now.DoorsClosed(!revers);
 
             System.Action OnDoorsClosed = () =>
             {
@@ -971,6 +974,10 @@ public class MainController : MonoBehaviour
             };
             snd_controller.CloseDoors(OnDoorsClosed);
         }
+
+        // Away from a station there is no platform side whose doors could be animated.
+        if (station_now == null)
+            return;
 
         Train prev_train = mainTrain.prev;
         Train last_train = mainTrain;

@@ -79,8 +79,8 @@ public class PassangerSpot : MonoBehaviour
     {
         float best_dist = float.MaxValue;
         Transform cur = null;
-        // The door side flag passed is the inverse of the platform side.
-        Transform[] doors = train.GetAllDoors(!platform_at_right);
+        // The doors on the platform side.
+        Transform[] doors = train.GetAllDoors(platform_at_right);
         for (int i = 0; i < doors.Length; i++)
         {
             // Squared distance is enough for comparing and avoids a square root.

@@ -48,6 +48,10 @@ public class RCCEnterExitPlayer : MonoBehaviour
 		{
 			GetOutCarriage();
 		});
+		getInCabinButton.onClick.AddListener(() => 
+		{
+			GetInCabine();
+		});
 		getOutCabinButton.onClick.AddListener(() => 
 		{
 			GetOutCabine();

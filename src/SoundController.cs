@@ -68,6 +68,9 @@ public class SoundController : MonoBehaviour
     public void LeaveStation()
     {
         on_station = false;
+        // The ambience stops here, so that no clip plays after departure and the next station
+        // starts a loop of its own.
+        StopCoroutine("cr_OnStation");
         StartCoroutine("cr_EnterTunnel");
     }
 

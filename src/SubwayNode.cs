@@ -82,7 +82,7 @@ public class SubwayNode : MonoBehaviour
         if (!DrawLines) return;
 
 
-        if (WayPointDirect != null)
+        if (WayPointDirect != null && WayPointRevers != null)
         {
             for (int i = 0; i < WayPointRevers.Length - 1; i++)
             {

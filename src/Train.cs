@@ -63,7 +63,7 @@ public class Train : MonoBehaviour
 
     public Transform[] GetDoors(bool is_right)
     {
-        return is_right ? left_doors : right_doors;
+        return is_right ? right_doors : left_doors;
     }
 
     
@@ -75,10 +75,11 @@ public class Train : MonoBehaviour
     /// </summary>
     public virtual void Move(float move_speed, Transform target)
     {
-        transform.position = next.backward.position;
-
         if (next != null)
+        {
+            transform.position = next.backward.position;
             transform.LookAt(next.look_transform);
+        }
 
         if (prev != null)
             prev.Move(move_speed, backward);

@@ -22,9 +22,10 @@ public class FreeRideTests : GameTest
         Press("Doors");
         Host.Seconds(10);
         Assert.Equal(590, StaticData.gold);
-        Press("Doors");
-        Host.Seconds(1);
+        // The doors left open on departure close away from the station.
         DriveTo(400);
+        Press("Doors");
+        Assert.False(MC.doorsOpen);
         Assert.Equal(590, StaticData.gold);
         Assert.False(Shows("[Get out]"));
     }

@@ -80,6 +80,11 @@ public class MissionTests : GameTest
         Assert.Equal(15, StaticData.LastUsLevel);
         Assert.Equal(2, StaticData.LastLine);
         Assert.Equal(2, PlayerPrefs.GetInt("line"));
+        // Won again, the last mission and an earlier one open no further line.
+        MC.Win();
+        StaticData.CurrentLevel = 3;
+        MC.Win();
+        Assert.Equal(2, StaticData.LastLine);
     }
 
     [Fact]

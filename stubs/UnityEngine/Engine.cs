@@ -28,6 +28,7 @@ namespace UnityEngine
         sealed class Routine
         {
             public MonoBehaviour owner;
+            public string method;
             public readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
             public object wait;
             public double resumeAt;
@@ -226,14 +227,14 @@ namespace UnityEngine
 
         // ---- coroutines and Invoke ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
+        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string method = null)
         {
             if (!mb.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            Routine r = new Routine { owner = mb };
+            Routine r = new Routine { owner = mb, method = method };
             r.stack.Push(routine);
             routines.Add(r);
             Step(r);
@@ -286,10 +287,10 @@ namespace UnityEngine
             routines.Remove(r);
         }
 
-        internal static void StopCoroutines(MonoBehaviour mb)
+        internal static void StopCoroutines(MonoBehaviour mb, string method = null)
         {
             foreach (Routine r in routines.ToArray())
-                if (r.owner == (object)mb) End(r);
+                if (r.owner == (object)mb && (method == null || r.method == method)) End(r);
         }
 
         internal static void Invoke(MonoBehaviour mb, string method, float delay) => invokes.Add((mb, time + delay, method));

@@ -68,8 +68,8 @@ namespace VALRABEX.Plugins.RewardSpin
 			if (rewardSpinUIHandler != null)
 			{
 				RewardSpinUIHandler.instance = rewardSpinUIHandler;
+				rewardSpinUIHandler.Init();
 			}
-			rewardSpinUIHandler.Init();
 		}
 		private void Start()
 		{
