@@ -183,25 +183,25 @@ public class MainController : MonoBehaviour
             Pause();
         });
     }
-    bool flag;
+    bool distToStationSet;
     float distToStation;
     void CheckStationDistance()
     {
-        // Only runs for passenger rides on station nodes; resetting flag lets the next station
-        // record its starting distance.
+        // Only runs for passenger rides on station nodes; resetting distToStationSet lets the next
+        // station record its starting distance.
         if (node.type != NodeType.Station || !isPassenger)
         {
-            flag = false;
+            distToStationSet = false;
             return;
         }
 
         float dist = Vector3.Distance(player.transform.position, node.GetStation().direct_stop.transform.position);
         if (events.not_stoped_at_station_yet)
         {
-            if (!flag)
+            if (!distToStationSet)
             {
                 distToStation = dist;
-                flag = true;
+                distToStationSet = true;
             }
             if(dist < 8f)
             {
