@@ -159,7 +159,7 @@ public class MainController : MonoBehaviour
         {
             if (StaticData.GetMission(StaticData.CurrentLevel).is_freight_train)
             {
-                doors_button.gameObject.gameObject.SetActive(false);
+                doors_button.gameObject.SetActive(false);
             }
             else
             {
@@ -369,7 +369,7 @@ public class MainController : MonoBehaviour
                 to_plus /= revers_speed_devider;
             }
 
-            speed += to_plus - 0;
+            speed += to_plus;
         }
         else
         {

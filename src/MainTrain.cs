@@ -81,11 +81,9 @@ public class MainTrain : Train
     {
         List<Transform> result = new List<Transform>();
         Train cur = prev;
-        Train temp = this;
         while (cur != null)
         {
             result.AddRange(cur.GetDoors(right));
-            temp = cur;
             cur = cur.prev;
         }
         return result.ToArray();

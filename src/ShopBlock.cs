@@ -66,7 +66,7 @@ public class ShopBlock : MonoBehaviour
         goldText.text = StaticData.gold.ToString();
 
         Debug.Log(t.trainName);
-        nameTrain.text = t.trainName.ToString();
+        nameTrain.text = t.trainName;
     }
 
     public void Buy()

@@ -336,7 +336,7 @@ public class Tutorial : MonoBehaviour
             // The clamp keeps Substring inside the message when i + 1 passes its length.
             int len = Mathf.Clamp(i + 1, 0, message.Length);
 
-            label.text = message.ToString().Substring(0, len);
+            label.text = message.Substring(0, len);
             yield return null;
         }
 
