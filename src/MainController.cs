@@ -167,7 +167,7 @@ public class MainController : MonoBehaviour
             }
         }
         // Arcade controls are the default when no preference is stored.
-        if (PlayerPrefs.GetInt("controls", 1) == 1)
+        if (PlayerPrefs.GetInt(StaticData.contols, 1) == 1)
         {
             arcadeControls.SetActive(true);
         }
@@ -1066,8 +1066,8 @@ public class MainController : MonoBehaviour
 
     public void ChooseSetting(int i)
     {
-        PlayerPrefs.SetInt("controls", i);
-        if (PlayerPrefs.GetInt("controls", 1) == 1)
+        PlayerPrefs.SetInt(StaticData.contols, i);
+        if (PlayerPrefs.GetInt(StaticData.contols, 1) == 1)
         {
             arcadeControls.SetActive(true);
             hardcoreControls.SetActive(false);

@@ -147,7 +147,6 @@ public class MenuController : MonoBehaviour {
 
     public void ChooseSetting(int i)
     {
-        // Same key as StaticData.contols.
-        PlayerPrefs.SetInt("controls", i);
+        PlayerPrefs.SetInt(StaticData.contols, i);
     }
 }
